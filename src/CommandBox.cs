@@ -258,7 +258,7 @@ namespace MathProcessor
             int start = 0, length = 0, index;
             string str = textData.ToString(promptLength, textData.Length - promptLength);
 
-            for (index = 0; index < str.Length; index++)
+            for (index = 0; index <= str.Length; index++)
             {
                 while (index < str.Length && length < minColumns)
                 {
