@@ -96,13 +96,30 @@ namespace MathProcessor.Tests
         }
 
         [Fact]
-        public void cutEmptiesPromptIntoClipboard()
+        public void copyAndCutPutPromptOnClipboard()
         {
-            type("gcd(4, 6)");
             ToolStripMenuItem edit = (ToolStripMenuItem)form.MainMenuStrip.Items[1];
-            edit.DropDownItems.OfType<ToolStripMenuItem>().Single(item => item.ShortcutKeys == (Keys.Control | Keys.X)).PerformClick();
+            type("lcm(4, 6)");
+            edit.DropDownItems[0].PerformClick();
+            Assert.Equal("lcm(4, 6)", Clipboard.GetText());
+            Assert.Equal("lcm(4, 6)", console.prompt.CommandString);
+
+            console.handleKey(Keys.Home);
+            type("1 + ");
+            edit.DropDownItems[1].PerformClick();
+            Assert.Equal("1 + lcm(4, 6)", Clipboard.GetText());
             Assert.Equal("", console.prompt.CommandString);
-            Assert.Equal("gcd(4, 6)", Clipboard.GetText());
+        }
+
+        [Fact]
+        public void promptStaysInSight()
+        {
+            form.Show();
+            for (int i = 0; i < 40; i++)
+                enter(i.ToString());
+            Assert.True(console.AutoScrollPosition.Y < 0);
+            Assert.True(console.prompt.Bottom + console.AutoScrollPosition.Y <= console.ClientSize.Height);
+            form.Close();
         }
 
         [Fact]
