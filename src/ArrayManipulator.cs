@@ -396,6 +396,10 @@ namespace MathProcessor
             double first = arguments[0].FirstValue;
             double step = arguments[1].FirstValue;
             double last = arguments[2].FirstValue;
+            // A step that leaves first unchanged, or more values than a list can hold, would grow
+            // the list until memory runs out.
+            if (first + step == first || (last - first) / step > int.MaxValue / sizeof(double))
+                return false;
 
             // The do-while always emits first, so first == last gives a single element;
             // vector(1,2,6) gives [1,3,5], stopping before passing last.

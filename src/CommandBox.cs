@@ -241,11 +241,14 @@ namespace MathProcessor
         void determineWidth()
         {
             string tempData = textData.ToString();
-            Graphics g = Graphics.FromImage(new Bitmap(1, 1));
+            Bitmap bitmap = new Bitmap(1, 1);
+            Graphics g = Graphics.FromImage(bitmap);
             g.TextRenderingHint = TextRenderingHint.AntiAlias;
             StringFormat sf = StringFormat.GenericTypographic;
             sf.FormatFlags = StringFormatFlags.MeasureTrailingSpaces;
             size.Width = g.MeasureString(tempData, commandFont, Point.Empty, sf).ToSize().Width;
+            g.Dispose();
+            bitmap.Dispose();
         }
 
         /// <summary>
@@ -294,11 +297,14 @@ namespace MathProcessor
         public void locateCaret()
         {
             string tempData = textData.ToString(0, caretIndex);
-            Graphics g = Graphics.FromImage(new Bitmap(1, 1));
+            Bitmap bitmap = new Bitmap(1, 1);
+            Graphics g = Graphics.FromImage(bitmap);
             g.TextRenderingHint = TextRenderingHint.AntiAlias;
             StringFormat sf = StringFormat.GenericTypographic;
             sf.FormatFlags = StringFormatFlags.MeasureTrailingSpaces;
             int length = g.MeasureString(tempData, commandFont, Point.Empty, sf).ToSize().Width;
+            g.Dispose();
+            bitmap.Dispose();
             length = length + Left;
             caret.Left = length;
             caret.Top = Top;

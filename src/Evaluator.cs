@@ -207,7 +207,7 @@ namespace MathProcessor
 
         /// <summary>
         /// A variable becomes a token named after it, which Token's getters read through, holding
-        /// a copy of its values so that Count and LastValue agree. A string reads as its text.
+        /// a copy of its values so that Count agrees. A string reads as its text.
         /// </summary>
         private Token variable(string name)
         {

@@ -21,7 +21,7 @@ namespace MathProcessor
 
         /// <summary>
         /// lg is base 2, ln is natural and exp is e^x, each applied per element. A non-Vector
-        /// argument still returns true without setting result.
+        /// argument is rejected.
         /// </summary>
         static bool findLogExponent(string operation, List<Token> arguments, ref Token result)
         {
@@ -51,6 +51,8 @@ namespace MathProcessor
                 }
                 result = new Token(TokenType.Vector, values);
             }
+            else
+                return false;
             return true;
         }
 

@@ -110,9 +110,9 @@ namespace MathProcessor
             get { return tokenName; }
             set 
             {
-                tokenName = value;
                 if (tokenType == TokenType.Vector || tokenType == TokenType.Block)
                     throw new ArgumentException("assign value instead");
+                tokenName = value;
             }
         }
 
@@ -148,7 +148,7 @@ namespace MathProcessor
             get
             {
                 if (vars.contains(tokenName))
-                    return vars[tokenName][vector.Count-1];
+                    return vars[tokenName][vars[tokenName].Count - 1];
                 else
                     return vector[vector.Count - 1];
             }

@@ -118,6 +118,7 @@ namespace MathProcessor.Tests
             run("v1 = vector(2, 2, 8)");
             Assert.Equal("8.0000 ", run("last(v1)"));
             Assert.Equal("4.0000 ", run("count(v1)"));
+            Assert.Equal(8, new Token(TokenType.Vector, "v1", new double[0]).LastValue);
             run("s1 = \"F1\"");
             Assert.Equal("2.0 4.0 6.0 8.0 ", run("getString(v1, s1)"));
         }
