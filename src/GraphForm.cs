@@ -92,6 +92,7 @@ namespace MathProcessor
                 using (Brush brush = new SolidBrush(color))
                     g.DrawString(labels[i], Font, brush, canvas.Right, canvas.Top + i * Font.Height, far);
             }
+            far.Dispose();
         }
     }
 }
