@@ -278,11 +278,9 @@ namespace MathProcessor
                 return false;
 
             List<double> values = new List<double>();
-            double d;
 
-            foreach (double item in arguments[0].Vector)
+            foreach (double d in arguments[0].Vector)
             {
-                d = (double)item;
                 if ((d >= double.MinValue) && (d <= double.MaxValue))
                     values.Add(d);
             }

@@ -167,9 +167,8 @@ namespace MathProcessor
                     }
                     double[] inData = arg.Vector;
                     arrValues.Clear();
-                    foreach (double value in inData)
+                    foreach (double currentValue in inData)
                     {
-                        double currentValue = (double)value;
                         // Rejects non-integers: the int cast truncates, so 2.5 fails this test.
                         if ((int)currentValue != currentValue)
                         {
@@ -282,9 +281,8 @@ namespace MathProcessor
                     double[] inData = arg.Vector;
                     intValues.Clear();
                     Boolean zeroIsEncountered = false;
-                    foreach (double value in inData)
+                    foreach (double checkValue in inData)
                     {
-                        double checkValue = (double)value;
                         if (checkValue < 0 || (int)checkValue != checkValue)
                         {
                             return false;
@@ -477,7 +475,7 @@ namespace MathProcessor
                     {
                         try
                         {
-                            fact *= (int)a;
+                            fact *= a;
                         }
                         catch (Exception)
                         {

@@ -94,8 +94,7 @@ namespace MathProcessor
                 {                    
                     foreach (double value in arg.Vector)                    // Get a string with the contents of the message
 	                {
-                        double val = (double)value;
-                        builder.Append(val.ToString(CalcRoot.getDefaultFormatStr()));
+                        builder.Append(value.ToString(CalcRoot.getDefaultFormatStr()));
                         if (arg.Count > 1)
                         {
                             builder.Append(" ");
