@@ -44,9 +44,7 @@ namespace MathProcessor
             else if (arguments.Count > 1)
             {
                 List<double> items = new List<double>();
-                // The counter j is carried along but never read here; the output order comes from
-                // the sort alone.
-                for (int i = 0, j = (arguments.Count - 1); i < arguments.Count; i++, j--)
+                for (int i = 0; i < arguments.Count; i++)
                 {
                     // A multi-element argument mixed with others rejects the whole call rather
                     // than being flattened.
@@ -78,7 +76,7 @@ namespace MathProcessor
             else if (arguments.Count > 1)
             {
                 List<double> items = new List<double>();
-                for (int i = 0, j = (arguments.Count - 1); i < arguments.Count; i++, j--)
+                for (int i = 0; i < arguments.Count; i++)
                 {
                     if (arguments[i].Count > 1)
                         return false;
